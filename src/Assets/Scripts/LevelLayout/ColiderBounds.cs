@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ColiderBounds : MonoBehaviour {
+
+	public Bounds Bounds {
+		get {
+			var bounds = new Bounds (Vector3.zero, Vector3.zero);
+			foreach (Transform child in transform) {
+				var colliderBounds = child.GetComponent<Collider2D> ().bounds;
+				bounds.Encapsulate (colliderBounds.min);
+				bounds.Encapsulate (colliderBounds.max);
+			}
+			return bounds;
+		}
+	}
+
+	public void CenterOnColliders() {
+		var bounds = Bounds;
+		var delta = Vector3.zero - bounds.center;
+		transform.position = (transform.position + delta).SetZ (transform.position.z);
+	}
+}
