@@ -1,0 +1,6 @@
+public interface IRectTransformAnimator {
+
+	void Show();
+
+	void Hide();
+}
