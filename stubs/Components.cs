@@ -41,10 +41,17 @@ namespace UnityEngine {
 	public static class Physics2D {
 		// The colliders of active objects on the mask's layers that hold the point, front-most (least z) first.
 		static IEnumerable<Collider2D> At(Vector2 point, int layerMask) {
-			return GameObject.all.Where(o => (layerMask & 1 << o.layer) != 0 && o.activeInHierarchy)
-				.Select(o => o.GetComponent<Collider2D>())
-				.Where(c => c != null && Mathf.Abs(c.bounds.center.x - point.x) <= c.bounds.extents.x && Mathf.Abs(c.bounds.center.y - point.y) <= c.bounds.extents.y)
-				.OrderBy(c => c.transform.position.z);
+			var hits = new List<Collider2D>();
+			foreach (var obj in GameObject.all) {
+				var collider = (layerMask & 1 << obj.layer) != 0 ? obj.GetComponent<Collider2D>() : null;
+				if (collider != null && obj.activeInHierarchy) {
+					var bounds = collider.bounds;
+					if (Mathf.Abs(bounds.center.x - point.x) <= bounds.extents.x && Mathf.Abs(bounds.center.y - point.y) <= bounds.extents.y) {
+						hits.Add(collider);
+					}
+				}
+			}
+			return hits.OrderBy(c => c.transform.position.z);
 		}
 
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask) {

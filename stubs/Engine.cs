@@ -62,7 +62,12 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() {
-			return components.OfType<T>().FirstOrDefault();
+			foreach (var component in components) {
+				if (component is T) {
+					return (T)(object)component;
+				}
+			}
+			return default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>() {
@@ -149,7 +154,13 @@ namespace UnityEngine {
 		}
 
 		public Vector3 position {
-			get { return parent == null ? localPosition : parent.position + Vector3.Scale(parent.lossyScale, localPosition); }
+			get {
+				var world = localPosition;
+				for (var t = parent; t != null; t = t.parent) {
+					world = t.localPosition + Vector3.Scale(t.localScale, world);
+				}
+				return world;
+			}
 			set {
 				if (parent == null) {
 					localPosition = value;
