@@ -263,6 +263,7 @@ public class Scene {
 		}
 		if (game.gameView.activeInHierarchy && field.tilesContainer.childCount > 0) {
 			Cells();
+			screen.AppendLine("field of " + field.tilePrefab.GetType().Name);
 			screen.AppendLine("    " + string.Concat(Enumerable.Range(0, columns).Select(c => c < 10 ? ' ' : (char)('0' + c / 10 % 10))));
 			screen.AppendLine("    " + string.Concat(Enumerable.Range(0, columns).Select(c => (char)('0' + c % 10))));
 			for (int row = 0; row < rows; row++) {
