@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -116,7 +117,10 @@ public class GameTests {
 		Assert.Equal((char)('A' + int.Parse(fragment.gameObject.name)), screen.Split('\n').First(l => l.StartsWith(row.ToString().PadLeft(3) + " "))[column + 4]);
 
 		var other = FreeTile(Fragments.Last());
-		Drag(other.position, tile.position);
+		var camera = scene.camera;
+		EventSystem.Drag(camera, camera.WorldToScreenPoint(other.position), camera.WorldToScreenPoint(tile.position + new Vector3(0.2f, 0.2f, 0)), 10);
+		scene.Run("");
+		Assert.True((other.position - tile.position).SetZ(0) == Vector3.zero);
 		Assert.Contains(new[] { tile, other }, t => t.GetComponent<SpriteRenderer>().color.Equals(Scene.Warning));
 	}
 
@@ -197,6 +201,7 @@ public class GameTests {
 		var screen = scene.Run("menu");
 		Assert.StartsWith("main menu:", screen);
 		Assert.DoesNotContain("game view", screen);
+		Assert.True(scene.game.timer.pause);
 		var time = Saved.currentLevelTime;
 		Assert.InRange(time, 3f, 5f);
 		scene.Run("wait 2");
