@@ -239,8 +239,8 @@ namespace UnityEngine {
 		bool _enabled = true;
 		bool awake;
 		internal bool started;
-		List<IEnumerator> coroutines = new List<IEnumerator>();
-		Dictionary<IEnumerator, float> resumeTimes = new Dictionary<IEnumerator, float>();
+		// Each running coroutine with the time at which it goes on.
+		Dictionary<IEnumerator, float> coroutines = new Dictionary<IEnumerator, float>();
 
 		public bool enabled {
 			get { return _enabled; }
@@ -257,7 +257,6 @@ namespace UnityEngine {
 		}
 
 		public void StartCoroutine(IEnumerator routine) {
-			coroutines.Add(routine);
 			Step(routine);
 		}
 
@@ -274,13 +273,13 @@ namespace UnityEngine {
 				coroutines.Remove(routine);
 			} else {
 				var wait = routine.Current as WaitForSeconds;
-				resumeTimes[routine] = wait == null ? 0f : wait.end;
+				coroutines[routine] = wait == null ? 0f : wait.end;
 			}
 		}
 
 		internal void StepCoroutines() {
-			foreach (var routine in coroutines.ToList()) {
-				if (coroutines.Contains(routine) && Time.time >= resumeTimes[routine]) {
+			foreach (var routine in coroutines.Keys.ToList()) {
+				if (coroutines.TryGetValue(routine, out var resume) && Time.time >= resume) {
 					Step(routine);
 				}
 			}
@@ -317,8 +316,7 @@ namespace UnityEngine {
 			var copy = (MonoBehaviour)base.Copy();
 			copy.awake = false;
 			copy.started = false;
-			copy.coroutines = new List<IEnumerator>();
-			copy.resumeTimes = new Dictionary<IEnumerator, float>();
+			copy.coroutines = new Dictionary<IEnumerator, float>();
 			return copy;
 		}
 	}
@@ -327,12 +325,9 @@ namespace UnityEngine {
 	public static class Engine {
 		internal static List<GameObject> destroyed = new List<GameObject>();
 
-		static List<MonoBehaviour> Live() {
-			return GameObject.all.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-		}
-
+		// Runs the action on the enabled behaviours of active objects, each checked again just before.
 		static void Each(Action<MonoBehaviour> action) {
-			foreach (var behaviour in Live()) {
+			foreach (var behaviour in GameObject.all.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList()) {
 				if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) {
 					action(behaviour);
 				}
