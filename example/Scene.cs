@@ -22,7 +22,7 @@ public class Scene {
 	public TilesLayoutFieldController field;
 	public SettingsController settings;
 	public Camera camera;
-	public float waited;
+	float waited;
 	Transform canvas;
 
 	Dictionary<(int, int), Transform> front = new Dictionary<(int, int), Transform>();
@@ -204,25 +204,26 @@ public class Scene {
 		return tile;
 	}
 
-	public void Frames(int count) {
+	void Frames(int count) {
 		for (int i = 0; i < count && !Application.quit; i++) {
 			Engine.Frame();
 		}
 	}
 
-	// One command: a button, slider or toggle by its name, "drag COL ROW COL ROW" or "wait SECONDS"; then half a
-	// second of frames, so that the panels finish moving, and the screen.
+	// One command: a button, slider or toggle by its name, "drag COL ROW COL ROW" or "wait SECONDS"; then two
+	// thirds of a second of frames, so that the panels finish moving, and the screen.
+	// An empty line only lets the frames run.
 	public string Run(string line) {
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		var command = words.FirstOrDefault();
 		var number = words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
-		var control = GameObject.all.FirstOrDefault(o => words.Length > 0 && o.name == words[0] && Shown(o.transform)
+		var control = GameObject.all.FirstOrDefault(o => o.name == command && Shown(o.transform)
 			&& (o.GetComponent<Button>() != null || o.GetComponent<Slider>() != null || o.GetComponent<Toggle>() != null));
 		var note = "";
-		if (words.Length == 0) {
-		} else if (words[0] == "wait") {
+		if (command == "wait") {
 			waited += number[0];
 			Frames(Mathf.RoundToInt(number[0] / Time.deltaTime));
-		} else if (words[0] == "drag" && game.gameView.activeInHierarchy) {
+		} else if (command == "drag" && game.gameView.activeInHierarchy) {
 			Cells();
 			var from = front.TryGetValue(((int)number[0], (int)number[1]), out var grabbed) ? grabbed.position : Cell((int)number[0], (int)number[1]);
 			var to = fieldTiles.TryGetValue(((int)number[2], (int)number[3]), out var target) ? target.position : Cell((int)number[2], (int)number[3]);
@@ -235,7 +236,7 @@ public class Scene {
 			control.GetComponent<Slider>().value = number[0];
 		} else if (control?.GetComponent<Toggle>() != null) {
 			control.GetComponent<Toggle>().isOn = !control.GetComponent<Toggle>().isOn;
-		} else {
+		} else if (command != null) {
 			note = "no such control on the screen: " + line + "\n";
 		}
 		Frames(20);
