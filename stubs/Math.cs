@@ -59,10 +59,6 @@ namespace UnityEngine {
 			var distance = (target - current).magnitude;
 			return distance <= maxDistanceDelta ? target : current + (target - current) * (maxDistanceDelta / distance);
 		}
-
-		public override string ToString() {
-			return "(" + x + ", " + y + ", " + z + ")";
-		}
 	}
 
 	public struct Color {
