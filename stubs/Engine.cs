@@ -410,7 +410,7 @@ namespace UnityEngine {
 
 	// Kept in a JSON file, so that a second start finds them.
 	public static class PlayerPrefs {
-		public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TilesPuzzle", "PlayerPrefs.json");
+		public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "TilesPuzzle", "PlayerPrefs.json");
 		static Dictionary<string, string> prefs;
 
 		static Dictionary<string, string> Prefs {

@@ -221,8 +221,13 @@ public class GameTests {
 	public void SettingsAreKeptAndUsedByNextPlay() {
 		Start();
 		scene.Run("settings");
+		scene.Run("size 10");
+		scene.Run("back");
+		scene.Run("play");
+		scene.Run("menu");
+		scene.Run("settings");
 		scene.Run("fragments 4");
-		scene.Run("size 5");
+		scene.Run("size 4");
 		scene.Run("volume 0.5");
 		scene.Run("rectangle");
 		scene.Run("hexagon");
@@ -230,11 +235,14 @@ public class GameTests {
 		Assert.Equal(0.5f, AudioListener.volume);
 		scene.Run("back");
 		scene.Run("play");
-		Assert.Equal(25, scene.field.tilesContainer.GetComponentsInChildren<TriangleTileController>().Length);
+		Assert.Equal(16, scene.field.tilesContainer.GetComponentsInChildren<TriangleTileController>().Length);
 		Assert.Equal(4, Fragments.Length);
+		var tiles = scene.field.tilesContainer.GetComponentsInChildren<BoxCollider2D>().Select(c => c.bounds).ToList();
+		Assert.Equal(0f, tiles.Min(b => b.min.x) + tiles.Max(b => b.max.x), 3);
+		Assert.Equal(0f, tiles.Min(b => b.min.y) + tiles.Max(b => b.max.y), 3);
 
 		Start();
-		Assert.Contains("fragments 4 | Field size | size 5 | Sound volume | volume 0.5 | Shapes | [ ] rectangle | [ ] hexagon | [x] triangle", scene.Run("settings"));
+		Assert.Contains("fragments 4 | Field size | size 4 | Sound volume | volume 0.5 | Shapes | [ ] rectangle | [ ] hexagon | [x] triangle", scene.Run("settings"));
 	}
 
 	[Theory]
