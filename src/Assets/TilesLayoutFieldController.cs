@@ -72,7 +72,7 @@ public class TilesLayoutFieldController : MonoBehaviour {
 
 			var color = fragmentColors [i];
 
-			var fragment = (Instantiate (fragmentPrefab.gameObject) as GameObject).GetComponent<MovableTileController>();
+			var fragment = Instantiate (fragmentPrefab.gameObject).GetComponent<MovableTileController>();
 			fragment.color = color;
 			fragment.gameObject.name = "" + i;
 			var tiles = new List<TileController> ();
@@ -168,7 +168,7 @@ public class TilesLayoutFieldController : MonoBehaviour {
 
 		for (int y = 0; y < size; y++) {
 			for (int x = 0; x < size; x++) {
-				var tile = (Instantiate (tilePrefab.gameObject) as GameObject).GetComponent<TileController> ();
+				var tile = Instantiate (tilePrefab.gameObject).GetComponent<TileController> ();
 				_tiles [y * size + x] = tile;
 				tile.gameObject.layer = tilesContainer.gameObject.layer;
 				tile.SetMatrixPosition (x, y);

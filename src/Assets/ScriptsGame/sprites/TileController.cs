@@ -29,7 +29,7 @@ public abstract class TileController : MonoBehaviour {
 	}
 
 	public SpriteRenderer CreateFragmentTile () {
-		var go = (GameObject)Instantiate (this.gameObject);
+		var go = Instantiate (this.gameObject);
 		go.GetComponent<TileController> ().enabled = false;
 		return go.GetComponent<SpriteRenderer> ();
 	}
