@@ -76,9 +76,9 @@ public class TilesLayoutFieldController : MonoBehaviour {
 			fragment.color = color;
 			fragment.gameObject.name = "" + i;
 			var tiles = new List<TileController> ();
-			var tiles2 = frgs [i];
-			for (int j = 0; j < tiles2.Length; j++) {
-				if (tiles2[j] > 0) {
+			var group = frgs [i];
+			for (int j = 0; j < group.Length; j++) {
+				if (group[j] > 0) {
 					tiles.Add (_tiles [j]);
 				}
 			}
@@ -113,28 +113,28 @@ public class TilesLayoutFieldController : MonoBehaviour {
 		var group1 = new List<MovableTileController> ();
 		var group2 = new List<MovableTileController> ();
 
-		float minY = 0f;
-		float minX = 0f;
-		float minZ = 0f;
+		float group0Width = 0f;
+		float group1Width = 0f;
+		float group2Width = 0f;
 
 		foreach (var fragment in fragments) {
 			var frag = fragment.GetComponent<MovableTileController> ();
 			var bounds = frag.bounds;
-			var newMinY = minX + bounds.size.x;
-			var newMinX = minY + bounds.size.x;
-			var newMinZ = minZ + bounds.size.x;
+			var newGroup1Width = group1Width + bounds.size.x;
+			var newGroup0Width = group0Width + bounds.size.x;
+			var newGroup2Width = group2Width + bounds.size.x;
 
-			if (minX <= minY) {
+			if (group1Width <= group0Width) {
 				group1.Add (frag);
-				minX = newMinY;
+				group1Width = newGroup1Width;
 				continue;
-			} else if (minY < minZ) {
+			} else if (group0Width < group2Width) {
 				group0.Add (frag);
-				minY = newMinX;
+				group0Width = newGroup0Width;
 				continue;
 			} else {
 				group2.Add (frag);
-				minZ = newMinZ;
+				group2Width = newGroup2Width;
 				continue;
 			}
 		}
