@@ -29,9 +29,7 @@ public class Scaler : MonoBehaviour, IRectTransformAnimator {
 		var trans = GetComponent<RectTransform> ();
 		var startTime = Time.time;
 		while (Time.time - startTime < scaleTime) {
-			var scale = trans.localScale;
-			scale = Vector3.Lerp (scale, targetScale, (Time.time - startTime)/scaleTime);
-			trans.localScale = scale;
+			trans.localScale = Vector3.Lerp (trans.localScale, targetScale, (Time.time - startTime)/scaleTime);
 			yield return null;
 		}
 		trans.localScale = targetScale;

@@ -94,8 +94,7 @@ public class GameController : MonoBehaviour {
 	}
 		
 	public void SaveGameState() {
-		string json = JsonUtility.ToJson(gameState);
-		PlayerPrefs.SetString("GameState", json);
+		PlayerPrefs.SetString("GameState", JsonUtility.ToJson(gameState));
 	}
 
 	public void LoadGameState() {

@@ -95,8 +95,7 @@ public class MovableTileController : MonoBehaviour, IBeginDragHandler, IDragHand
 			return;
 		}
 		float pixelsPerUnit = CameraUtils.PixelsPerWorldUnit (eventData.pressEventCamera);
-		var newPos = this.transform.position + new Vector3 (eventData.delta.x / pixelsPerUnit, eventData.delta.y / pixelsPerUnit, 0);
-		this.transform.position = newPos;
+		this.transform.position = this.transform.position + new Vector3 (eventData.delta.x / pixelsPerUnit, eventData.delta.y / pixelsPerUnit, 0);
 	}
 	#endregion
 

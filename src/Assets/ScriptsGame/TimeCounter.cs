@@ -36,8 +36,7 @@ public class TimeCounter : MonoBehaviour {
 		while (true) {
 			if (!pause) {
 				elapsedTime += (Time.time - prevTime);
-				var elapsedTimeString = elapsedTime.ToString ("000.0");
-				labelElapsedTime.text = elapsedTimeString;
+				labelElapsedTime.text = elapsedTime.ToString ("000.0");
 				var diff = averageTime - elapsedTime;
 				labelElapsedTime.color = diff >= 0 ? colorGood : colorBad;
 				UpdateStarScore (elapsedTime, averageTime);

@@ -20,8 +20,7 @@ public class ColiderBounds : MonoBehaviour {
 	}
 
 	public void CenterOnColliders() {
-		var bounds = Bounds;
-		var delta = Vector3.zero - bounds.center;
+		var delta = Vector3.zero - Bounds.center;
 		transform.position = (transform.position + delta).SetZ (transform.position.z);
 	}
 }

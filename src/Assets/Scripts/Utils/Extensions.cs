@@ -11,9 +11,7 @@ public static class Extensions {
 		var rand_std_normal = Math.Sqrt(-2.0 * Math.Log(u1)) *
 			Math.Sin(2.0 * Math.PI * u2);
 
-		var rand_normal = mu + sigma * rand_std_normal;
-
-		return rand_normal;
+		return mu + sigma * rand_std_normal;
 	}
 
 	public static double NextTriangular(this System.Random r, double a, double b, double c) {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class HexagonTileController : TileController {
 	protected override void SetMatrixPositionImpl(int x, int y) {
-		Vector3 pos = new Vector3 (x * 1.25f + (y%2 > 0 ? 0.625f : 0f), y * 0.83f, 0f);
-		transform.localPosition = pos;
+		transform.localPosition = new Vector3 (x * 1.25f + (y%2 > 0 ? 0.625f : 0f), y * 0.83f, 0f);
 	}
 }
