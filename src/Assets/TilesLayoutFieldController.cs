@@ -120,21 +120,18 @@ public class TilesLayoutFieldController : MonoBehaviour {
 		foreach (var fragment in fragments) {
 			var frag = fragment.GetComponent<MovableTileController> ();
 			var bounds = frag.bounds;
-			var newGroup1Width = group1Width + bounds.size.x;
-			var newGroup0Width = group0Width + bounds.size.x;
-			var newGroup2Width = group2Width + bounds.size.x;
 
 			if (group1Width <= group0Width) {
 				group1.Add (frag);
-				group1Width = newGroup1Width;
+				group1Width += bounds.size.x;
 				continue;
 			} else if (group0Width < group2Width) {
 				group0.Add (frag);
-				group0Width = newGroup0Width;
+				group0Width += bounds.size.x;
 				continue;
 			} else {
 				group2.Add (frag);
-				group2Width = newGroup2Width;
+				group2Width += bounds.size.x;
 				continue;
 			}
 		}
